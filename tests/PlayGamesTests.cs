@@ -1,0 +1,82 @@
+using UnityEngine;
+using Xunit;
+
+public class PlayGamesTests
+{
+    static PlayGamesHandler Start(int levelID)
+    {
+        PlayerPrefs.SetInt("Car1", 3);
+        PlayerPrefs.SetInt("LevelID", levelID);
+        Host.Build("Garage");
+        MonoBehaviour.RunFrame(0.1f);
+        return PlayGamesHandler.instance;
+    }
+
+    [Fact]
+    public void StartSignsInAndReportsTheBoughtCarsAndTheLevelReached()
+    {
+        if (Run.Elsewhere())
+        {
+            return;
+        }
+        PlayGamesHandler handler = Start(5);
+        Assert.True(handler.authenticate);
+        Assert.Equal(1, PlayerPrefs.GetInt("achievement_unlock_2nd_car", 0));
+        Assert.Equal(0, PlayerPrefs.GetInt("achievement_unlock_3rd_car", 0));
+        string shown = Run.Output(handler.OnShowAchivements);
+        Assert.Contains("UNLOCK_2ND_CAR: completed", shown);
+        Assert.Contains("COMPLETE_FIRST_5_LEVELS: completed", shown);
+        Assert.Contains("UNLOCK_3RD_CAR: 0%", shown);
+    }
+
+    [Theory]
+    [InlineData(3, "")]
+    [InlineData(4, "5")]
+    [InlineData(9, "10")]
+    [InlineData(14, "15")]
+    [InlineData(19, "20")]
+    [InlineData(29, "30")]
+    public void LevelReachedCompletesTheAchievementOfItsRangeAlone(int levelID, string levels)
+    {
+        if (Run.Elsewhere(levelID, levels))
+        {
+            return;
+        }
+        Start(levelID);
+        foreach (string range in new[] { "5", "10", "15", "20", "30" })
+        {
+            Assert.Equal(range == levels ? 1 : 0, PlayerPrefs.GetInt("achievement_complete_first_" + range + "_levels", 0));
+        }
+    }
+
+    [Fact]
+    public void LeaderboardTakesScoresOnlyWhileSignedIn()
+    {
+        if (Run.Elsewhere())
+        {
+            return;
+        }
+        PlayGamesHandler handler = Start(0);
+        handler.OnAddScoreToLeaderBorad("BOARD_A");
+        handler.OnLogOut();
+        handler.OnAddScoreToLeaderBorad("BOARD_B");
+        string boards = Run.Output(handler.OnShowLeaderBoard);
+        Assert.Contains("BOARD_A: 100", boards);
+        Assert.DoesNotContain("BOARD_B", boards);
+    }
+
+    [Fact]
+    public void CompletedAchievementSetsItsFlagWhenLoadedAgain()
+    {
+        if (Run.Elsewhere())
+        {
+            return;
+        }
+        PlayGamesHandler handler = Start(0);
+        handler.NonIncrementAchievements("ACHIEVEMENT_ID_UNLOCK_4TH_CAR");
+        Assert.Contains("UNLOCK_4TH_CAR: completed", Run.Output(handler.OnShowAchivements));
+        Assert.Equal(0, PlayerPrefs.GetInt("achievement_unlock_4th_car", 0));
+        handler.LoadAchievements();
+        Assert.Equal(1, PlayerPrefs.GetInt("achievement_unlock_4th_car", 0));
+    }
+}
