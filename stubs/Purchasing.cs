@@ -104,12 +104,12 @@ namespace UnityEngine.Purchasing
         {
             yield return null;
             Dictionary<string, string[]> prices = File.ReadAllLines(catalog).Select(l => l.Split(',')).ToDictionary(p => p[0]);
-            Store store = new Store { listener = listener, products = new ProductCollection() };
-            store.products.all = builder.ids.Select(id => prices.TryGetValue(id, out string[] price)
+            Product[] products = builder.ids.Select(id => prices.TryGetValue(id, out string[] price)
                 ? new Product(new ProductDefinition(id, id), new ProductMetadata(price[1], price[2]), true)
                 : new Product(new ProductDefinition(id, id), new ProductMetadata("", ""), false)).ToArray();
-            if (store.products.all.Any(p => p.availableToPurchase))
+            if (products.Any(p => p.availableToPurchase))
             {
+                Store store = new Store { listener = listener, products = new ProductCollection { all = products } };
                 listener.OnInitialized(store, store);
             }
             else

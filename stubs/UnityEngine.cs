@@ -226,7 +226,7 @@ namespace UnityEngine
             lock (gate)
             {
                 Values[key] = value;
-                File.WriteAllLines(path, values.Select(p => p.Key + "=" + p.Value));
+                File.WriteAllLines(path, Values.Select(p => p.Key + "=" + p.Value));
             }
         }
 
