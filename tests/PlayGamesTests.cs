@@ -7,8 +7,7 @@ public class PlayGamesTests
     {
         PlayerPrefs.SetInt("Car1", 3);
         PlayerPrefs.SetInt("LevelID", levelID);
-        Host.Build("Garage");
-        MonoBehaviour.RunFrame(0.1f);
+        Run.Start("Garage");
         return PlayGamesHandler.instance;
     }
 

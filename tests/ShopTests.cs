@@ -8,14 +8,16 @@ using Object = UnityEngine.Object;
 
 public class ShopTests
 {
-    static Purchaser Start(bool paid, string lacking = "none")
+    static Purchaser Start(bool paid, string lacking = null)
     {
         UnityPurchasing.paid = paid;
-        string catalog = Path.GetTempFileName();
-        File.WriteAllLines(catalog, File.ReadLines(UnityPurchasing.catalog).Where(line => !line.StartsWith(lacking + ",")));
-        UnityPurchasing.catalog = catalog;
-        Host.Build("Garage");
-        MonoBehaviour.RunFrame(0.1f);
+        if (lacking != null)
+        {
+            string catalog = Path.GetTempFileName();
+            File.WriteAllLines(catalog, File.ReadLines(UnityPurchasing.catalog).Where(line => !line.StartsWith(lacking + ",")));
+            UnityPurchasing.catalog = catalog;
+        }
+        Run.Start("Garage");
         return (Purchaser)Object.FindObjectsOfType(typeof(Purchaser)).Single();
     }
 
