@@ -154,22 +154,22 @@ public class PlayGamesHandler : MonoBehaviour
                             NonIncrementAchievements("ACHIEVEMENT_ID_UNLOCK_5TH_CAR");
                             PlayerPrefs.SetInt("achievement_unlock_5th_car", 1);
                         }
-                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 4 && PlayerPrefs.GetInt("LevelID", 0) < 9))
+                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 4))
                         {
                             PlayerPrefs.SetInt("achievement_complete_first_5_levels", 1);
                             NonIncrementAchievements("ACHIEVEMENT_ID_COMPLETE_FIRST_5_LEVELS");
                         }
-                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 9 && PlayerPrefs.GetInt("LevelID", 0) < 14))
+                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 9))
                         {
                             PlayerPrefs.SetInt("achievement_complete_first_10_levels", 1);
                             NonIncrementAchievements("ACHIEVEMENT_ID_COMPLETE_FIRST_10_LEVELS");
                         }
-                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 14 && PlayerPrefs.GetInt("LevelID", 0) < 19))
+                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 14))
                         {
                             PlayerPrefs.SetInt("achievement_complete_first_15_levels", 1);
                             NonIncrementAchievements("ACHIEVEMENT_ID_COMPLETE_FIRST_15_LEVELS");
                         }
-                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 19 && PlayerPrefs.GetInt("LevelID", 0) < 29))
+                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 19))
                         {
                             PlayerPrefs.SetInt("achievement_complete_first_20_levels", 1);
                             NonIncrementAchievements("ACHIEVEMENT_ID_COMPLETE_FIRST_20_LEVELS");

@@ -29,22 +29,23 @@ public class PlayGamesTests
     }
 
     [Theory]
-    [InlineData(3, "")]
-    [InlineData(4, "5")]
-    [InlineData(9, "10")]
-    [InlineData(14, "15")]
-    [InlineData(19, "20")]
-    [InlineData(29, "30")]
-    public void LevelReachedCompletesTheAchievementOfItsRangeAlone(int levelID, string levels)
+    [InlineData(3, 0)]
+    [InlineData(4, 1)]
+    [InlineData(9, 2)]
+    [InlineData(14, 3)]
+    [InlineData(19, 4)]
+    [InlineData(29, 5)]
+    public void LevelReachedCompletesTheAchievementsOfEveryRangeUpToIt(int levelID, int ranges)
     {
-        if (Run.Elsewhere(levelID, levels))
+        if (Run.Elsewhere(levelID, ranges))
         {
             return;
         }
         Start(levelID);
-        foreach (string range in new[] { "5", "10", "15", "20", "30" })
+        string[] levels = { "5", "10", "15", "20", "30" };
+        for (int i = 0; i < levels.Length; i++)
         {
-            Assert.Equal(range == levels ? 1 : 0, PlayerPrefs.GetInt("achievement_complete_first_" + range + "_levels", 0));
+            Assert.Equal(i < ranges ? 1 : 0, PlayerPrefs.GetInt("achievement_complete_first_" + levels[i] + "_levels", 0));
         }
     }
 
