@@ -224,6 +224,7 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
             StartCoroutine(waitVideo);
 
         }
+        www.Dispose();
 
     }
     public IEnumerator waitForVideo()
@@ -236,6 +237,10 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
                 MainUtility.instance.videoMsg.text = "Watch full video and get 1000 coin.";
                 MainUtility.instance.watchVideoBtn.SetActive(true);
                 break;
+            }
+            if (!rewardBasedVideo_flag)
+            {
+                RequestRewardBasedVideo();
             }
             yield return new WaitForSeconds(0.5f);
         }

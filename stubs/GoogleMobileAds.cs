@@ -1,4 +1,4 @@
-// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): every ad loads about a second of game time after LoadAd; a shown ad is watched to the end and closed.
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): every ad loads about a second of game time after LoadAd, unless a test has that load fail; a shown ad is watched to the end and closed.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -55,6 +55,8 @@ namespace GoogleMobileAds.Api
     public class Ad
     {
         bool loaded;
+        // Set by a test alone: the next load fails.
+        internal bool failNext;
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
@@ -69,6 +71,12 @@ namespace GoogleMobileAds.Api
         IEnumerator Load()
         {
             yield return new WaitForSeconds(1f);
+            if (failNext)
+            {
+                failNext = false;
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+                yield break;
+            }
             loaded = true;
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }

@@ -191,7 +191,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         static HttpClient client = new HttpClient();
         Task request;
@@ -201,6 +201,11 @@ namespace UnityEngine
         public WWW(string url)
         {
             request = client.GetStringAsync(url).ContinueWith(task => error = task.Exception?.GetBaseException().Message);
+        }
+
+        public void Dispose()
+        {
+            request.Dispose();
         }
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -121,17 +122,19 @@ public class AdsTests
     }
 
     [Fact]
-    public void WaitForVideoOffersTheVideoOnceItHasLoaded()
+    public void WaitForVideoAsksAgainAfterAFailedLoadAndOffersTheVideoOnceItHasLoaded()
     {
         if (Run.Elsewhere())
         {
             return;
         }
+        RewardBasedVideoAd.Instance.failNext = true;
         Run.Start("Garage");
         GoogleMobileAdsDemoScript ads = GoogleMobileAdsDemoScript.instance;
         ads.StartCoroutine(ads.waitForVideo());
-        Assert.False(MainUtility.instance.watchVideoBtn.activeSelf);
         Run.Frames(1.2f);
+        Assert.False(MainUtility.instance.watchVideoBtn.activeSelf);
+        Run.Frames(1.6f);
         Assert.Equal("Watch full video and get 1000 coin.", MainUtility.instance.videoMsg.text);
         Assert.True(MainUtility.instance.watchVideoBtn.activeSelf);
     }
