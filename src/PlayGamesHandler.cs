@@ -134,47 +134,47 @@ public class PlayGamesHandler : MonoBehaviour
                     }
                     else
                     {
-                        if ((PlayerPrefs.GetInt("Car1", 0) == 3))
+                        if (PlayerPrefs.GetInt("Car1", 0) == 3)
                         {
                             NonIncrementAchievements("ACHIEVEMENT_ID_UNLOCK_2ND_CAR");
                             PlayerPrefs.SetInt("achievement_unlock_2nd_car", 1);
                         }
-                        if ((PlayerPrefs.GetInt("Car2", 0) == 3))
+                        if (PlayerPrefs.GetInt("Car2", 0) == 3)
                         {
                             NonIncrementAchievements("ACHIEVEMENT_ID_UNLOCK_3RD_CAR");
                             PlayerPrefs.SetInt("achievement_unlock_3rd_car", 1);
                         }
-                        if ((PlayerPrefs.GetInt("Car3", 0) == 3))
+                        if (PlayerPrefs.GetInt("Car3", 0) == 3)
                         {
                             NonIncrementAchievements("ACHIEVEMENT_ID_UNLOCK_4TH_CAR");
                             PlayerPrefs.SetInt("achievement_unlock_4th_car", 1);
                         }
-                        if ((PlayerPrefs.GetInt("Car4", 0) == 3))
+                        if (PlayerPrefs.GetInt("Car4", 0) == 3)
                         {
                             NonIncrementAchievements("ACHIEVEMENT_ID_UNLOCK_5TH_CAR");
                             PlayerPrefs.SetInt("achievement_unlock_5th_car", 1);
                         }
-                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 4))
+                        if (PlayerPrefs.GetInt("LevelID", 0) >= 4)
                         {
                             PlayerPrefs.SetInt("achievement_complete_first_5_levels", 1);
                             NonIncrementAchievements("ACHIEVEMENT_ID_COMPLETE_FIRST_5_LEVELS");
                         }
-                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 9))
+                        if (PlayerPrefs.GetInt("LevelID", 0) >= 9)
                         {
                             PlayerPrefs.SetInt("achievement_complete_first_10_levels", 1);
                             NonIncrementAchievements("ACHIEVEMENT_ID_COMPLETE_FIRST_10_LEVELS");
                         }
-                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 14))
+                        if (PlayerPrefs.GetInt("LevelID", 0) >= 14)
                         {
                             PlayerPrefs.SetInt("achievement_complete_first_15_levels", 1);
                             NonIncrementAchievements("ACHIEVEMENT_ID_COMPLETE_FIRST_15_LEVELS");
                         }
-                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 19))
+                        if (PlayerPrefs.GetInt("LevelID", 0) >= 19)
                         {
                             PlayerPrefs.SetInt("achievement_complete_first_20_levels", 1);
                             NonIncrementAchievements("ACHIEVEMENT_ID_COMPLETE_FIRST_20_LEVELS");
                         }
-                        if ((PlayerPrefs.GetInt("LevelID", 0) >= 29))
+                        if (PlayerPrefs.GetInt("LevelID", 0) >= 29)
                         {
                             PlayerPrefs.SetInt("achievement_complete_first_30_levels", 1);
                             NonIncrementAchievements("ACHIEVEMENT_ID_COMPLETE_FIRST_30_LEVELS");
