@@ -9,6 +9,6 @@ public class Rotate : MonoBehaviour
     }
     void Update()
     {
-        transform.Rotate(0, 0, 150*-1f * Time.deltaTime);
+        transform.Rotate(0, 0, -150f * Time.deltaTime);
     }
 }
